@@ -14,12 +14,12 @@ namespace Torrimex.Obdatra.Logging
         public static readonly TraceLogFilter Default = new TraceLogFilter("Default");
 
         private readonly string name;
-        private readonly TraceSwitch level;
+        private readonly TraceSwitch traceSwitch;
 
         public TraceLogFilter(string name)
         {
             this.name = name;
-            this.level = new TraceSwitch(name, name);
+            this.traceSwitch = new TraceSwitch(name, name);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Torrimex.Obdatra.Logging
         /// </summary>
         public void WriteLine(TraceLevel level, string format, params object[] args)
         {
-            if (level <= this.level.Level)
+            if (level <= traceSwitch.Level)
             {
                 Trace.WriteLine(string.Format(format, args), name);
             }
