@@ -109,9 +109,9 @@ namespace Torrimex.Obdatra.CMapHelper
             {
                 // Unboxing throws InvalidCastException when the variant is not a boxed bool,
                 // including when it is null.
-                bool found = (bool)GetPropertyValue(CMAPSVC_CFG_PROPERTIES.CMAPSVC_CFG_IS_SERVER_ALIVE);
-                Log.WriteLine(TraceLevel.Verbose, "$CMAP get IsServerAlive={0}", found);
-                return found;
+                bool alive = (bool)GetPropertyValue(CMAPSVC_CFG_PROPERTIES.CMAPSVC_CFG_IS_SERVER_ALIVE);
+                Log.WriteLine(TraceLevel.Verbose, "$CMAP get IsServerAlive={0}", alive);
+                return alive;
             }
         }
 
