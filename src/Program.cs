@@ -26,7 +26,7 @@ namespace Torrimex.Obdatra.CMapHelper
                 string host = CMapServicePropertyHelper.Host;
                 bool alive = CMapServicePropertyHelper.IsServerAlive;
                 // This value is read but never printed.
-                string cserver = CMapServicePropertyHelper.LicenseServer;
+                string licenseServer = CMapServicePropertyHelper.LicenseServer;
                 int total = CMapServicePropertyHelper.TotalLicenses;
 
                 // Report the results.
